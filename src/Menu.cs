@@ -32,6 +32,7 @@ public class Menu : MonoBehaviour
 
     public void QuitToMainMenu()
     {
+        Time.timeScale = 1f;
         // Assumes the main menu sits just before the game scene in the build order.
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1); //No es SceneManager.Quit porque el quit siempre te saca del juego
     }

@@ -33,12 +33,10 @@ public class Player : MonoBehaviour
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
         }
         InputAndCalculations(); //Se juntan en un solo metodo
+        Jump();
     }
     private void FixedUpdate() //Apply
     {
-        // Jump reads GetKeyDown inside FixedUpdate, so a press that lands between fixed steps can
-        // be missed.
-        Jump();
         ApplyMovement();
     }
 
