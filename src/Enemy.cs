@@ -57,7 +57,7 @@ public abstract class Enemy : MonoBehaviour
         if (distance > 3 && startChasing && exitCombat == false)
         {
             exitCombat = true;
-            StartCoroutine(ExistCombatCD());
+            StartCoroutine(ExitCombatCD());
         }
     }
 
@@ -79,7 +79,7 @@ public abstract class Enemy : MonoBehaviour
         if (distance > 3 && startChasing && exitCombat == false)
         {
             exitCombat = true;
-            StartCoroutine(ExistCombatCD());
+            StartCoroutine(ExitCombatCD());
         }
     }
 
@@ -101,7 +101,7 @@ public abstract class Enemy : MonoBehaviour
         canJump = true;
     }
 
-    private IEnumerator ExistCombatCD()
+    private IEnumerator ExitCombatCD()
     {
         yield return new WaitForSeconds(3f);
         startChasing = false;
