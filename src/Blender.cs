@@ -11,7 +11,7 @@ public class Blender : MonoBehaviour
     {
         if (collision.transform.tag == "fruit")
         {
-            GameObject effect = Instantiate(splathEffect, collision.transform.position, Quaternion.identity); //Element vFx
+            Instantiate(splathEffect, collision.transform.position, Quaternion.identity); //Element vFx
             Destroy(collision.gameObject);
 
         }

@@ -32,7 +32,7 @@ public abstract class Enemy : MonoBehaviour
         // or below.
         if (Health <= 0)
         {
-            GameObject fruit = Instantiate(fruitCollectable, transform.position, Quaternion.identity);
+            Instantiate(fruitCollectable, transform.position, Quaternion.identity);
             Destroy(this.gameObject);
         }
     }

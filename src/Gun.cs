@@ -23,7 +23,7 @@ public class Gun : MonoBehaviour
             canShoot = false;
             serum -= 1;
             StartCoroutine(CDNextShot());
-            GameObject bulletClone = Instantiate(bullet, barrel.position, barrel.rotation);
+            Instantiate(bullet, barrel.position, barrel.rotation);
         }else if(Input.GetKey(KeyCode.Space) && serum <= 0)
         {
             player.Dash();

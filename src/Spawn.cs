@@ -17,7 +17,7 @@ public class Spawn : MonoBehaviour
             // Steps by 12 from the previous deadline, so spawns come at 1, 13, 25 seconds and so
             // on, however late a frame runs.
             timeTillNextSpawn = timeTillNextSpawn + timetoAdd;
-            GameObject enemy = Instantiate(enemies[indexSelection], spawners[Random.Range(0, 4)].position, Quaternion.identity);
+            Instantiate(enemies[indexSelection], spawners[Random.Range(0, 4)].position, Quaternion.identity);
         }
     }
 }
